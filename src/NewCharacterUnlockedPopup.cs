@@ -1,0 +1,9 @@
+using Pelnelin;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class NewCharacterUnlockedPopup : MonoBehaviour {
+
+    public Button mainMenuButton;
+
+}
