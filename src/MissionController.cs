@@ -93,7 +93,7 @@ public class MissionController : MonoBehaviour
 
         for (int i = 0; i < pets.Count; i++)
         {
-            petIds.Add(pets[i].petDataObject.id);
+            petIds.Add((int)pets[i].petDataObject.id);
         }
 
         nPets = pets.Count;

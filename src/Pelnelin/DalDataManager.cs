@@ -190,7 +190,7 @@ namespace Pelnelin
 
 
         // GET
-        public static int GetInt(string key, int defVal) {
+        public static int GetInt(string key, int defVal = 0) {
             return GetVal(Cache.intTable, key, defVal);
         }
         public static bool GetBool(string key, bool defVal) {
