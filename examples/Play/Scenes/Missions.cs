@@ -1,0 +1,1 @@
+static partial class Scenes { static void Mission(string name) { } }
