@@ -54,6 +54,7 @@ public static class Build
         var go = Obj("Main Camera", null, x, y);
         go.tag = "MainCamera";
         go.transform.localPosition = new Vector3(x, y, -10);
+        go.Add<AudioListener>();
         return go.Add<Camera>();
     }
 

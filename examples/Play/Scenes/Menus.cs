@@ -24,6 +24,13 @@ public static partial class Scenes
     {
         Camera();
         Obj("Preload").Add<Preload>();
+
+        // The video recorder lasts across scenes, with its record and stop buttons.
+        var recorder = Obj("VideoRecorder").Add<DaVideoRecorder>();
+        var overlay = Ui("RecordingCanvas", recorder.transform, 540, 960, 1080, 1920);
+        overlay.gameObject.Add<Canvas>();
+        Button(overlay, "RecordButton", 990, 1700, "REC", 160, 100).onClick.AddListener(recorder.StartRecording);
+        Button(overlay, "StopRecordButton", 990, 1580, "STOP", 160, 100).onClick.AddListener(recorder.StopRecording);
     }
 
     static void MainMenu()
