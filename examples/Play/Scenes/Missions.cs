@@ -65,10 +65,10 @@ public static partial class Scenes
 
         var pets = PetDataManager.PetDataObjects;
         var pet1 = Pet("Pet1", 0, 8, pets[0]);
-        var pet2 = Pet("Pet2", 0, 0, pets[1]);
+        var pet2 = Pet("Pet2", 0, -2, pets[1]);
         Star("Star1", 0, 10);
-        Star("Star2", 0, 4);
-        Star("Star3", 0, -4);
+        Star("Star2", 0, 6);
+        Star("Star3", 0, 2);
 
         switch (name)
         {
@@ -154,8 +154,8 @@ public static partial class Scenes
     // left that the shield makes harmless, a breakable crate on the right and a bouncer above.
     static void PowerUp()
     {
-        BubbleShield(0, 11.7f);
-        BootGun(0, 10.8f);
+        BubbleShield(0, 11.2f);
+        BootGun(0, 10.4f);
         Monster(-3, 6, new Vector2(0, 0), new Vector2(6, 0));
         Saw(-2.8f, 13.2f);
         Breakable(3.2f, 13.2f);
@@ -433,8 +433,8 @@ public static partial class Scenes
         {
             s.topUnsafeTransform = Ui("TopUnsafe", root, 540, 1820, 1080, 200);
             s.bottomUnsafeTransform = Ui("BottomUnsafe", root, 540, 150, 1080, 300);
-            s.leftUnsafeTransform = Ui("LeftUnsafe", root, 0, 960, 0, 1920);
-            s.rightUnsafeTransform = Ui("RightUnsafe", root, 1080, 960, 0, 1920);
+            s.leftUnsafeTransform = Ui("LeftUnsafe", root, 50, 960, 100, 1920);
+            s.rightUnsafeTransform = Ui("RightUnsafe", root, 1030, 960, 100, 1920);
         });
         var controls = Ui("Controls", root, 540, 150, 1080, 300);
         ControllerButton Control(string buttonName, float x, float y)

@@ -1,0 +1,317 @@
+using System.IO;
+using System.Linq;
+using Pelnelin;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MissionTests : GameTest
+{
+    const int PetPark = 0, HazardAlley = 1, DangerZone = 2, PowerUp = 3;
+
+    static MissionController Controller => Object.FindObjectOfType<MissionController>();
+    static Player Player => Object.FindObjectOfType<Player>();
+    static Vector2 PlayerPos => Player.transform.position;
+
+    // Starts the game and plays a mission from the mission list as a menu button does, past its intro.
+    MissionController Play(int mission)
+    {
+        StartToMenu();
+        CustomSceneManager.LoadMission(MissionDataManager.RopeMissionList.missions[mission]);
+        Host.Wait(2.5f);
+        return Controller;
+    }
+
+    [Fact]
+    public void MissionStartsWithTheIntroSwingThenPlacesThePlayerDirectlyOnRetry()
+    {
+        StartToMenu();
+        Run("click MissionButton1", "wait 0.5");
+        Assert.Equal("Mission1", SceneManager.GetActiveScene().name);
+        var midSwing = PlayerPos;
+        Host.Wait(1);
+        Assert.NotEqual(new Vector2(0, 12.5f), midSwing);
+        Assert.Equal(new Vector2(0, 12.5f), PlayerPos);
+        var cam = Camera.main;
+        Assert.Equal(10 / cam.aspect / 2, cam.orthographicSize, 3);
+        float camY = cam.transform.position.y;
+        Run("key DownArrow 1", "wait 0.5");
+        Assert.True(cam.transform.position.y < camY - 2);
+
+        CustomSceneManager.LoadMission(CustomSceneManager.CurrentMission);
+        Host.Wait(0.1f);
+        Assert.Equal(new Vector2(0, 12.5f), PlayerPos);
+    }
+
+    [Fact]
+    public void SwingingWrapsTheRopeAroundTheRockAndUnwrapsIt()
+    {
+        Play(PetPark);
+        var rope = Player.rope;
+        Run("press RightButton", "wait 0.4", "release RightButton", "wait 0.4");
+        Assert.Equal(1, rope.ropeData.NodeCount);
+        Assert.True(PlayerPos.x > 1.5f);
+        Run("wait 1");
+        Assert.Equal(0, rope.ropeData.NodeCount);
+
+        float y = PlayerPos.y;
+        Run("key UpArrow 0.3");
+        Assert.True(PlayerPos.y > y + 1);
+    }
+
+    [Fact]
+    public void RescuedPetsTravelToTheVanAndTheLastOneOpensTheExit()
+    {
+        var mission = Play(PetPark);
+        var wall = Object.FindObjectOfType<MissionWall>();
+        Assert.True(Host.Find("PetTrackingArrow/Arrow") != null);
+        Run("key DownArrow 0.8");
+        Assert.Equal(1, mission.nPets);
+        Assert.Null(Host.Find("HelpText"));
+        var petSprite = Host.Find("PetSprite").GetComponent<PathFollower>();
+        Run("wait 2");
+        Assert.True(petSprite.completed);
+        Assert.Equal(new Vector2(-1.5f, 18.8f), (Vector2)petSprite.transform.position);
+        Assert.True(wall.playerBlock.activeSelf);
+        Run("key DownArrow 1.9");
+        Assert.Equal(0, mission.nPets);
+        Assert.False(wall.playerBlock.activeSelf);
+        Assert.True(wall.missionCompleteArrow.activeSelf);
+    }
+
+    [Fact]
+    public void ThreeStarsFlyToTheHudAndStartPartyMode()
+    {
+        var mission = Play(PetPark);
+        var ui = Object.FindObjectOfType<GameUIController>();
+        Run("key DownArrow 1.8", "wait 0.5");
+        Assert.Equal(3, mission.nStars);
+        Assert.All(ui.starImages, i => Assert.Equal("star_on", i.sprite.name));
+        Assert.Equal("char1_idle_party", Player.character.characterSpriteRenderer.sprite.name);
+        Assert.True(Host.Find("Pet2/Hat").activeSelf);
+        Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "PartyConfetti(Clone)"));
+    }
+
+    [Theory]
+    [InlineData(HazardAlley, "key LeftArrow 0.4")]   // saw
+    [InlineData(HazardAlley, "key RightArrow 0.4")]  // spike
+    [InlineData(HazardAlley, "key UpArrow 0.6")]     // steady electric fence
+    [InlineData(DangerZone, "key LeftArrow 0.4")]    // arrows
+    [InlineData(DangerZone, "key RightArrow 0.4")]   // laser
+    [InlineData(DangerZone, "key UpArrow 0.6")]      // periodic electric fence
+    [InlineData(DangerZone, "key DownArrow 1.2")]    // monster crossing the rope's line
+    public void EveryHazardCostsAHeartWithAHitEffect(int mission, string command)
+    {
+        var controller = Play(mission);
+        Run(command);
+        for (int i = 0; i < 240 && controller.nHeart == 3; i++) Host.Frames(1);
+        Assert.True(controller.nHeart < 3);
+        Host.Frames(2);
+        Assert.Equal(Color.red, Player.character.characterSpriteRenderer.color);
+    }
+
+    [Fact]
+    public void WithNoHeartsLeftTheCharacterDiesAndGameOverOffersRestart()
+    {
+        var mission = Play(HazardAlley);
+        Run("key LeftArrow 0.4", "wait 1", "key UpArrow 0.6", "wait 1");
+        Assert.Equal(0, mission.nHeart);
+        Assert.Equal("char1_dead", Player.character.characterSpriteRenderer.sprite.name);
+        Run("click GameOverPopup/RestartButton", "wait 0.1");
+        Assert.Equal(3, Controller.nHeart);
+        Assert.Equal(new Vector2(0, 12.5f), PlayerPos);
+        Run("key LeftArrow 0.4", "wait 1", "key UpArrow 0.6", "wait 1", "click GameOverPopup/HomeButton", "wait 0.1");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void RewardedVideoGivesOneHeartBackOncePerMission()
+    {
+        var mission = Play(HazardAlley);
+        Run("key LeftArrow 0.4", "wait 0.5");
+        int hearts = mission.nHeart;
+        Run("click RewardedHeartButton");
+        Assert.Equal(hearts + 1, mission.nHeart);
+        Assert.True(Logged("Firebase: event mission_rewarded_heart") && Logged("Facebook: app event rewarded"));
+        Assert.Null(Host.Find("RewardedHeartButton"));
+        Run("key RightArrow 0.4", "wait 0.5");
+        Assert.True(mission.nHeart <= hearts);
+        Assert.Null(Host.Find("RewardedHeartButton"));
+    }
+
+    [Fact]
+    public void BouncerPushesThePlayerAway()
+    {
+        Play(PowerUp);
+        float lowest = 0;
+        Input.SetKey(KeyCode.UpArrow, true);
+        for (int i = 0; i < 40; i++, Host.Frames(1)) lowest = Mathf.Min(lowest, Player.playerRigidBody2D.velocity.y);
+        Assert.True(lowest < -20);
+    }
+
+    [Fact]
+    public void BubbleShieldBlocksSawDamageForTenSecondsThenReturns()
+    {
+        var mission = Play(PowerUp);
+        var shield = Object.FindObjectOfType<BubbleShield>();
+        Run("key DownArrow 0.6");
+        float picked = Time.time;
+        Assert.Same(Player.characterTransform, shield.shieldSpriteRenderer.transform.parent);
+        Run("key UpArrow 0.6", "key LeftArrow 0.4", "wait 1");
+        Assert.Equal(3, mission.nHeart);
+        float alpha = 1;
+        for (int i = 0; i < 700 && shield.attached; i++, Host.Frames(1)) alpha = Mathf.Min(alpha, shield.shieldSpriteRenderer.color.a);
+        Assert.InRange(Time.time - picked, 9.3f, 10.1f);
+        Assert.True(alpha < 0.5f);
+        Assert.Same(shield.transform, shield.shieldSpriteRenderer.transform.parent);
+        Assert.True(shield.shieldSpriteRenderer.transform.localScale.x < 0.5f);
+    }
+
+    [Fact]
+    public void BootGunFiresForTenSecondsAndItsBulletsDestroyTheMonster()
+    {
+        Play(PowerUp);
+        var gun = Object.FindObjectOfType<BootGun>();
+        Run("key DownArrow 0.6", "wait 0.8");
+        Assert.True(gun.attached);
+        Assert.InRange(Object.FindObjectsOfType<BootBullet>().Length, 5, 7);
+        Run("wait 2.5");
+        Assert.Null(Host.Find("Monster"));
+        Run("wait 7");
+        Assert.False(gun.attached);
+        Assert.Same(gun.transform, gun.bootTransform.parent);
+    }
+
+    [Fact]
+    public void BreakableCrateShakesOnHitsAndBreaksWhenWornOut()
+    {
+        Play(PowerUp);
+        var crate = Object.FindObjectOfType<BreakableShape>();
+        Run("key RightArrow 0.6", "wait 0.1");
+        Assert.True(crate.health < 30);
+        Assert.Equal(100, crate.particleSystem.particleCount);
+        for (int i = 0; i < 10 && crate != null; i++) Run("wait 1.9", "key RightArrow 0.6");
+        Assert.True(crate == null);
+    }
+
+    [Fact]
+    public void LevelPartsMoveOnTheirPathsAndRotate()
+    {
+        Play(PetPark);
+        var patrol = Host.Find("PatrolPlatform").transform;
+        var loop = Host.Find("LoopPlatform").transform;
+        var log = Host.Find("OneTimeLog").GetComponent<PathFollower>();
+        var windmill = Host.Find("Windmill").transform;
+        float angle = windmill.eulerAngles.z;
+        var xs = new System.Collections.Generic.List<float>();
+        var loopPoints = new System.Collections.Generic.List<Vector3>();
+        for (int i = 0; i < 60; i++, Run("wait 0.1"))
+        {
+            xs.Add(patrol.position.x);
+            loopPoints.Add(loop.position);
+        }
+        Assert.InRange(xs.Min(), -3, -2.95f);
+        Assert.InRange(xs.Max(), -1.05f, -1);
+        Assert.InRange(loopPoints.Min(p => p.x + p.y), -0.1f, 0.1f);
+        Assert.InRange(loopPoints.Max(p => p.x + p.y), 3.9f, 4);
+        Assert.InRange(loopPoints.Min(p => p.x - p.y), 1.9f, 2.1f);
+        Assert.InRange(loopPoints.Max(p => p.x - p.y), 5.9f, 6);
+        Assert.Equal((angle + 45 * 6) % 360, windmill.eulerAngles.z, 0);
+        Assert.True(log.completed);
+        Assert.Equal(new Vector3(3.5f, 6), log.transform.position);
+        Assert.Equal(4, Host.Find("LoopPlatform").GetComponent<LineRenderer>().positionCount);
+    }
+
+    [Fact]
+    public void PauseStopsTheGameUntilResumeAndLeadsToMenuOrShelter()
+    {
+        Play(PetPark);
+        Run("click PauseButton", "key DownArrow 0.5");
+        Assert.Equal(new Vector2(0, 12.5f), PlayerPos);
+        Run("click ResumeButton", "wait 0.1");
+        Assert.Null(Host.Find("PausePopup"));
+        Run("key DownArrow 0.5");
+        Assert.True(PlayerPos.y < 11);
+        Run("key Escape", "click PausePopup/ShelterButton", "wait 0.1");
+        Assert.Equal("Shelter", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void CompletingAMissionSavesStarsExperiencePetsAndUnlocksACharacter()
+    {
+        StartToMenu();
+        Run("click MissionButton1", "wait 1.5", "key DownArrow 4", "wait 4");
+        Assert.True(MissionDataManager.IsMissionCompleted("Mission1", out int stars));
+        Assert.Equal(3, stars);
+        Assert.Equal((1, -10 + 4 * 25), (LevelSystem.Level, LevelSystem.Experience));
+        Assert.Equal(new[] { 0, 1 }, PetDataManager.CollectedPets.Keys.OrderBy(k => k));
+        Assert.Equal(90f / 230, Find<UnityEngine.UI.Image>("LevelBar").fillAmount, 3);
+        Assert.Equal(1, CharacterDataManager.CharacterId);
+        Assert.NotNull(Host.Find("NewCharacterUnlockedPopup/MainMenuButton"));
+        Assert.Contains("\"completed_missions\"", File.ReadAllText(DalDataManager.FilePath).Replace("\0", ""));
+
+        Run("click RewardedExpButton", "wait 1");
+        Assert.Equal(90 + 100, LevelSystem.Experience);
+        Run("click ContinueButton", "wait 0.1");
+        Assert.Equal("Mission2", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void InterstitialShowsAtAMissionStartOnceThirtySecondsOfMissionTimePassed()
+    {
+        Play(PetPark);
+        CustomSceneManager.LoadMission(CustomSceneManager.CurrentMission);
+        Host.Wait(0.1f);
+        Assert.False(Logged("interstitial YOUR_INTERSTITIAL_AD_UNIT_ID shown"));
+        Host.Wait(30);
+        CustomSceneManager.LoadMission(CustomSceneManager.CurrentMission);
+        Host.Wait(0.1f);
+        Assert.True(Logged("interstitial YOUR_INTERSTITIAL_AD_UNIT_ID shown"));
+        Assert.True(Logged("Facebook: app event inter"));
+    }
+
+    [Fact]
+    public void MissionStartsAreSentToAnalyticsAndTheFirstStartOnce()
+    {
+        Host.Start();
+        System.Threading.SpinWait.SpinUntil(() => Logged("FIREBASE IS READY!"), 5000);
+        Host.Wait(2);
+        Run("click MissionButton1", "wait 2");
+        CustomSceneManager.LoadMission(CustomSceneManager.CurrentMission);
+        Host.Wait(0.1f);
+        Assert.Equal(2, Engine.Log.Count(l => l == "Firebase: event mission_start mission_id=Mission1"));
+        Assert.Equal(1, Engine.Log.Count(l => l == "Facebook: app event Mission1"));
+        Assert.True(Logged("Firebase: screen Mission1"));
+    }
+
+    [Fact]
+    public void VideoRecordingWritesTheFramesAtAFixedRateThroughTheCompleteAnimation()
+    {
+        Play(PowerUp);
+        var recorder = Object.FindObjectOfType<DaVideoRecorder>();
+        recorder.frameRate = DaVideoRecorder.FrameRate.Fixed30;
+        Run("click RecordButton", "key DownArrow 0.6", "wait 3", "key DownArrow 3.3", "wait 1.5", "click StopRecordButton");
+        var done = Engine.Log.Single(l => l.StartsWith("Recording is done: "));
+        var frames = File.ReadAllLines(done.Substring("Recording is done: ".Length)).Where(l => l.StartsWith("frame ")).ToList();
+        Assert.InRange(frames.Count, 500, 600);
+        Assert.Equal("frame 99999999", frames[2]);
+        var cam = Camera.main;
+        Assert.Equal(-8 + cam.orthographicSize, cam.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void CloudsDriftAndBackgroundLayersFollowTheCamera()
+    {
+        Play(PetPark);
+        var cloud = Host.Find("Cloud1").transform;
+        var mountain = Host.Find("Mountain1").transform;
+        float x = cloud.position.x;
+        Run("wait 1");
+        Assert.Equal(0.5f, Mathf.Abs(cloud.position.x - x), 2);
+        float camX = Camera.main.transform.position.x, mountainX = mountain.position.x;
+        Run("key LeftArrow 0.5", "wait 0.5");
+        float moved = Camera.main.transform.position.x - camX;
+        Assert.True(moved < -0.3f);
+        Assert.Equal(mountainX - moved * 0.5f, mountain.position.x, 2);
+    }
+}
