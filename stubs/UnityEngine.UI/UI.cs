@@ -39,7 +39,7 @@ namespace UnityEngine.UI
         public float fillAmount = 1;
 
         internal override string Describe() => enabled
-            ? "image=" + (sprite != null ? sprite.name : "none") + (fillAmount < 1 ? $" fill={fillAmount:0.00}" : "") + (color.a < 1 ? $" alpha={color.a:0.00}" : "") : null;
+            ? "image=" + (sprite != null ? sprite.name : "none") + (fillAmount < 1 ? $" fill={fillAmount:0.00}" : "") + (color != Color.white ? " color=" + color : "") : null;
     }
 
     public class Text : Graphic

@@ -334,7 +334,7 @@ namespace UnityEngine
 
         // ---- instantiate and destroy ----
 
-        internal static Object Instantiate(Object original, Transform parent, bool unused, (Vector3, Quaternion)? place)
+        internal static Object Instantiate(Object original, Transform parent, (Vector3, Quaternion)? place)
         {
             var source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, Object>(ReferenceEqualityComparer.Instance);

@@ -25,10 +25,10 @@ namespace UnityEngine
 
         internal object Clone() => MemberwiseClone();
 
-        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent, false, null);
+        public static Object Instantiate(Object original) => Engine.Instantiate(original, null, null);
+        public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Engine.Instantiate(original, null, false, (position, rotation));
+            Engine.Instantiate(original, null, (position, rotation));
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>

@@ -41,8 +41,8 @@ public static partial class Scenes
         {
             m.aimTransform = aim.transform;
             m.targetTransform = target.transform;
-            m.targetLeft = Obj("TargetLeft", target.transform, -1, 0).transform;
-            m.targetRight = Obj("TargetRight", target.transform, 1, 0).transform;
+            m.targetLeft = Obj("TargetLeft", target.transform, -1.5f, 0).transform;
+            m.targetRight = Obj("TargetRight", target.transform, 1.5f, 0).transform;
             m.movementLeft = Obj("MovementLeft", drum.transform, -3.5f, 1).transform;
             m.movementRight = Obj("MovementRight", drum.transform, 3.5f, 1).transform;
             m.stickRotationTransform = stick.transform;
