@@ -77,6 +77,8 @@ public class MissionTests : GameTest
         Assert.Equal(0, mission.nPets);
         Assert.False(wall.playerBlock.activeSelf);
         Assert.True(wall.missionCompleteArrow.activeSelf);
+        var arrowYs = Enumerable.Range(0, 60).Select(i => { Host.Frames(1); return wall.missionCompleteArrow.transform.position.y; }).ToList();
+        Assert.Equal(0.4f, arrowYs.Max() - arrowYs.Min(), 1);
     }
 
     [Fact]

@@ -24,6 +24,22 @@ public static partial class Scenes
         cam.gameObject.Add<MissionCamera>(m => m.cam = cam);
         var hud = MissionHud();
 
+        // Built first, so that its Start hides the exit arrow before the arrow's own Start runs.
+        Obj("MissionController").Add<MissionController>(m =>
+        {
+            m.missionStartAnimation = m.gameObject.Add<MissionStartAnimation>();
+            // The last mission's complete animation is the recording one, framed from the wall's bottom.
+            m.missionCompleteAnimation = name != "Mission4" ? m.gameObject.Add<MissionCompleteAnimation>()
+                : m.gameObject.Add<MissionCompleteAnimationRecording>(a => a.cameraButtom = Obj("CameraBottom", null, 0, -8).transform);
+            m.playerPosition = new Vector2(0, 12.5f);
+            m.gameUiController = hud;
+            m.partyConfettiPrefab = Prefab("PartyConfetti", go => { Sprite(go, "confetti"); go.Add<ParticleSystem>(); });
+            m.gameOverPopupPrefab = GameOverPopupPrefab();
+            m.pausePopupPrefab = PausePopupPrefab();
+            m.missionCompletePopupPrefab = MissionCompletePopupPrefab();
+            m.newCharacterUnlockedPopupPrefab = NewCharacterPopupPrefab();
+        });
+
         var wall = Obj("MissionWall");
         var gate = Obj("ExitGate", wall.transform, 0, -8);
         Sprite(gate, "exit_gate");
@@ -48,20 +64,6 @@ public static partial class Scenes
         });
 
         Player(0, 12.5f);
-        Obj("MissionController").Add<MissionController>(m =>
-        {
-            m.missionStartAnimation = m.gameObject.Add<MissionStartAnimation>();
-            // The last mission's complete animation is the recording one, framed from the wall's bottom.
-            m.missionCompleteAnimation = name != "Mission4" ? m.gameObject.Add<MissionCompleteAnimation>()
-                : m.gameObject.Add<MissionCompleteAnimationRecording>(a => a.cameraButtom = Obj("CameraBottom", null, 0, -8).transform);
-            m.playerPosition = new Vector2(0, 12.5f);
-            m.gameUiController = hud;
-            m.partyConfettiPrefab = Prefab("PartyConfetti", go => { Sprite(go, "confetti"); go.Add<ParticleSystem>(); });
-            m.gameOverPopupPrefab = GameOverPopupPrefab();
-            m.pausePopupPrefab = PausePopupPrefab();
-            m.missionCompletePopupPrefab = MissionCompletePopupPrefab();
-            m.newCharacterUnlockedPopupPrefab = NewCharacterPopupPrefab();
-        });
 
         var pets = PetDataManager.PetDataObjects;
         var pet1 = Pet("Pet1", 0, 8, pets[0]);
