@@ -174,6 +174,7 @@ public class ShelterManager : MonoBehaviour
             shelterPet.numberOfPet++;
             shelterPet.countText.text = shelterPet.numberOfPet.ToString();
             PetDataManager.AddPet((int)shelterPet.petDataObject.id);
+            PetDataManager.SaveCollectedPets();
             MoneyManager.Money -= price;
         }
     }
