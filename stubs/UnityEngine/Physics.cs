@@ -8,8 +8,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
@@ -23,11 +21,7 @@ namespace UnityEngine
             set => transform.position = new Vector3(value.x, value.y, transform.position.z);
         }
 
-        public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (mode == ForceMode2D.Impulse) velocity += f / mass;
-            else force += f;
-        }
+        public void AddForce(Vector2 f) => force += f;
 
         internal void Integrate(float dt)
         {
@@ -40,7 +34,6 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody
         {
@@ -59,7 +52,7 @@ namespace UnityEngine
         {
             get
             {
-                var points = LocalPoints().Select(p => (Vector2)transform.TransformPoint(p + offset)).ToList();
+                var points = LocalPoints().Select(p => (Vector2)transform.TransformPoint(p)).ToList();
                 float minX = points.Min(p => p.x), maxX = points.Max(p => p.x), minY = points.Min(p => p.y), maxY = points.Max(p => p.y);
                 return new Bounds(new Vector3((minX + maxX) / 2, (minY + maxY) / 2), new Vector3(maxX - minX, maxY - minY));
             }

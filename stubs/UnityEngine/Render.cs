@@ -48,7 +48,6 @@ namespace UnityEngine
             }
         }
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
 
         internal override string Describe() => enabled && positions.Count > 0
             ? "line=" + string.Join("-", positions.Select(p => $"({p.x:0.#},{p.y:0.#})")) : null;
