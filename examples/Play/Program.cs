@@ -25,6 +25,8 @@ public static class Host
     /// <summary>Registers the scenes and loads Preload, as the engine does at launch.</summary>
     public static void Start()
     {
+        Screen.width = 1080; // a portrait phone
+        Screen.height = 1920;
         Engine.Reset();
         Scenes.Register();
         SceneManager.activeSceneChanged += (from, to) => Engine.Output?.Invoke("== scene " + to.name);

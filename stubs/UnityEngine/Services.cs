@@ -88,8 +88,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
+        public static int width { get; set; }
+        public static int height { get; set; }
     }
 
     public static class Application
