@@ -23,10 +23,12 @@ public abstract class GameTest : IDisposable
         Engine.Output = null;
     }
 
-    /// <summary>Starts the game and waits until the main menu shows.</summary>
+    /// <summary>Starts the game and waits until the main menu shows, with analytics ready.</summary>
     protected void StartToMenu()
     {
         Host.Start();
+        Host.Frames(1); // the preload starts the services
+        WaitForFirebase();
         Host.Wait(2);
     }
 

@@ -71,7 +71,6 @@ public class MenuTests : GameTest
         LevelSystem.Level = 2;
         DalDataManager.SetInt("character_id", 1);
         StartToMenu();
-        WaitForFirebase();
         Assert.Contains("Preview (540, 1400) image=char2_preview", Engine.Render());
         Run("click RightArrowButton", "wait 0.4");
         Assert.Contains("Preview (540, 1400) image=char3_preview", Engine.Render());
@@ -103,10 +102,7 @@ public class MenuTests : GameTest
     [Fact]
     public void AnalyticsGetTheAppActivationTheScreensAndTheCharacter()
     {
-        Host.Start();
-        Host.Frames(1); // the preload starts the services
-        WaitForFirebase();
-        Host.Wait(2);
+        StartToMenu();
         Assert.True(Logged("Facebook: app activated"));
         Assert.True(Logged("Firebase: screen MainMenu"));
         Assert.True(Logged("Firebase: user property character = 0"));

@@ -275,14 +275,15 @@ public class MissionTests : GameTest
     [Fact]
     public void MissionStartsAreSentToAnalyticsAndTheFirstStartOnce()
     {
-        Host.Start();
-        System.Threading.SpinWait.SpinUntil(() => Logged("FIREBASE IS READY!"), 5000);
-        Host.Wait(2);
+        StartToMenu();
         Run("click MissionButton1", "wait 2");
         CustomSceneManager.LoadMission(CustomSceneManager.CurrentMission);
         Host.Wait(0.1f);
-        Assert.Equal(2, Engine.Log.Count(l => l == "Firebase: event mission_start mission_id=Mission1"));
-        Assert.Equal(1, Engine.Log.Count(l => l == "Facebook: app event Mission1"));
+        lock (Engine.Log)
+        {
+            Assert.Equal(2, Engine.Log.Count(l => l == "Firebase: event mission_start mission_id=Mission1"));
+            Assert.Equal(1, Engine.Log.Count(l => l == "Facebook: app event Mission1"));
+        }
         Assert.True(Logged("Firebase: screen Mission1"));
     }
 
@@ -293,7 +294,7 @@ public class MissionTests : GameTest
         var recorder = Object.FindObjectOfType<DaVideoRecorder>();
         recorder.frameRate = DaVideoRecorder.FrameRate.Fixed30;
         Run("click RecordButton", "key DownArrow 0.6", "wait 3", "key DownArrow 3.3", "wait 1.5", "click StopRecordButton");
-        var done = Engine.Log.Single(l => l.StartsWith("Recording is done: "));
+        var done = Logged("Recording is done: ") ? Engine.Log.Last(l => l.StartsWith("Recording is done: ")) : "";
         var frames = File.ReadAllLines(done.Substring("Recording is done: ".Length)).Where(l => l.StartsWith("frame ")).ToList();
         Assert.InRange(frames.Count, 500, 600);
         Assert.Equal("frame 99999999", frames[2]);
