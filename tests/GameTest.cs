@@ -71,8 +71,11 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
+        string[] errors;
+        lock (Engine.Log) errors = Engine.Log.Where(l => l.StartsWith("Error")).ToArray();
         Engine.Reset();
         DalDataManager.Reset();
         Directory.Delete(dataPath, true);
+        Assert.Empty(errors); // no job may end in an error or exception in the game's code
     }
 }
