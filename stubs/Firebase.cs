@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Firebase
 {
-    public enum DependencyStatus { Available, UnavailableOther }
+    public enum DependencyStatus { Available }
 
     public static class FirebaseApp
     {

@@ -21,17 +21,14 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize Banner = new AdSize();
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Top }
 
     public class Reward : EventArgs
     {
-        public string Type = "reward";
-        public double Amount = 1;
     }
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message;
     }
 
     public class BannerView

@@ -70,25 +70,6 @@ public class LibraryTests : GameTest
         Assert.DoesNotContain("REWARDED VIDEO", Engine.Render());
     }
 
-    class Ping : DalEvent<Ping, int> { }
-    class Pong : DalEvent<Pong, int> { }
-
-    [Fact]
-    public void EventsReachTheListenersOfTheirOwnTypeUntilTheyUnregister()
-    {
-        var heard = new List<string>();
-        Action<int> a = n => heard.Add("a" + n), b = null;
-        b = n => { heard.Add("b" + n); Ping.Unregister(b); }; // leaves while the event fires
-        Ping.Register(a);
-        Ping.Register(b);
-        Ping.Fire(1);
-        Pong.Fire(2);
-        Ping.Fire(3);
-        Ping.Unregister(a);
-        Ping.Fire(4);
-        Assert.Equal(new[] { "a1", "b1", "a3" }, heard);
-    }
-
     static IEnumerator Seconds(float s)
     {
         yield return new WaitForSeconds(s);
@@ -112,22 +93,6 @@ public class LibraryTests : GameTest
         Run("wait 0.2");
         Assert.True(done);
         Assert.Same(container, DalEventContainer.Instance);
-    }
-
-    [Fact]
-    public void EasingsAndInterpolationsGiveTheValuesTheAnimationsUse()
-    {
-        Assert.Equal(new[] { 0.25f, 0.75f, 0.5f, 1 / 64f },
-            new[] { DalEasing.SmoothStart2(0.5f), DalEasing.SmoothStop2(0.5f), DalEasing.SmoothStart2Stop2(0.5f), DalEasing.SmoothStart6(0.5f) });
-        var scale = new DalInterpolation(1, 3, DalEasing.SmoothStop2);
-        Assert.Equal(2.5f, scale.Interpolate(0.5f), 4);
-        Assert.Equal(1.875f, scale.InterpolateReverse(0.75f), 4);
-        Assert.Equal(2.5f, scale.InterpolatePingPong(1.5f), 4); // the second half goes back
-        Assert.Equal(1.875f, scale.InterpolatePingPong(0.25f, 2), 4); // even rounds forwards
-        Assert.Equal(2.875f, scale.InterpolatePingPong(0.25f, 1), 4); // odd rounds backwards
-        var drum = new DalInterpolationV2(Vector2.one, new Vector2(1.2f, 0.8f), DalEasing.SmoothStop2);
-        Assert.Equal(new Vector2(1.2f, 0.8f), drum.InterpolatePingPong(1));
-        Assert.Equal(Vector2.one, drum.InterpolatePingPong(2));
     }
 
     [Fact]

@@ -191,7 +191,7 @@ public class MissionTests : GameTest
         var crate = Object.FindObjectOfType<BreakableShape>();
         Run("key RightArrow 0.6", "wait 0.1");
         Assert.True(crate.health < 30);
-        Assert.Equal(100, crate.particleSystem.particleCount);
+        Assert.Equal(100, crate.particleSystem.GetParticles(new ParticleSystem.Particle[1000]));
         for (int i = 0; i < 10 && crate != null; i++) Run("wait 1.9", "key RightArrow 0.6");
         Assert.True(crate == null);
     }
@@ -204,7 +204,7 @@ public class MissionTests : GameTest
         var loop = Host.Find("LoopPlatform").transform;
         var log = Host.Find("OneTimeLog").GetComponent<PathFollower>();
         var windmill = Host.Find("Windmill").transform;
-        float angle = windmill.eulerAngles.z;
+        float angle = windmill.rotation.eulerAngles.z;
         var xs = new System.Collections.Generic.List<float>();
         var loopPoints = new System.Collections.Generic.List<Vector3>();
         for (int i = 0; i < 60; i++, Run("wait 0.1"))
@@ -218,7 +218,7 @@ public class MissionTests : GameTest
         Assert.InRange(loopPoints.Max(p => p.x + p.y), 3.9f, 4);
         Assert.InRange(loopPoints.Min(p => p.x - p.y), 1.9f, 2.1f);
         Assert.InRange(loopPoints.Max(p => p.x - p.y), 5.9f, 6);
-        Assert.Equal((angle + 45 * 6) % 360, windmill.eulerAngles.z, 0);
+        Assert.Equal((angle + 45 * 6) % 360, windmill.rotation.eulerAngles.z, 0);
         Assert.True(log.completed);
         Assert.Equal(new Vector3(3.5f, 6), log.transform.position);
         Assert.Equal(4, Host.Find("LoopPlatform").GetComponent<LineRenderer>().positionCount);
@@ -230,10 +230,12 @@ public class MissionTests : GameTest
         Play(PetPark);
         Run("click PauseButton", "key DownArrow 0.5");
         Assert.Equal(new Vector2(0, 12.5f), PlayerPos);
+        Assert.Equal(2120, Host.Find("TopBar").transform.position.y, 1); // the HUD's top bar left (EventShow)
         Run("click ResumeButton", "wait 0.1");
         Assert.Null(Host.Find("PausePopup"));
         Run("key DownArrow 0.5");
         Assert.True(PlayerPos.y < 11);
+        Assert.Equal(1820, Host.Find("TopBar").transform.position.y, 1); // and came back
         Run("key Escape", "click PausePopup/ShelterButton", "wait 0.1");
         Assert.Equal("Shelter", SceneManager.GetActiveScene().name);
     }

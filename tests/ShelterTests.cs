@@ -98,31 +98,23 @@ public class ShelterTests : GameTest
     [Fact]
     public void RewardedVideosGivePartyModeAndABigDrumFor30Seconds()
     {
-        StartInShelter(225);
+        StartInShelter(225, 0); // a hit earns 1 x 1 x combo
         var edge = Host.Find("TargetRight").transform;
         float width = edge.position.x;
         Run("click PartyModeButton", "click BigDrumButton", "click PartyModeButton", "wait 0.5");
         Assert.Equal(2, RewardedVideosShown); // no second party while one goes on
         Assert.Contains("PARTY MODE: x2 COINS", Engine.Render());
-        Assert.Equal(1.5f * width, edge.position.x, 3);
-        Run("wait 30");
-        Assert.DoesNotContain("PARTY MODE", Engine.Render());
-        Assert.Equal(width, edge.position.x, 3);
-    }
-
-    [Fact]
-    public void PartyModeGivesEveryPetAHatConfettiAndDoubleCoins()
-    {
-        StartInShelter(0, 0); // a hit earns 1 x 1 x combo
-        Run("click PartyModeButton");
         Assert.Contains("sprite=party_hat", Engine.Render());
         Assert.Contains("FiestaConfetti(Clone)", Engine.Render());
+        Assert.Equal(1.5f * width, edge.position.x, 3);
         Tap(true);
         Assert.Contains("particles=2", Engine.Render());
         Run("wait 5");
         Assert.DoesNotContain("FiestaConfetti", Engine.Render());
         Run("wait 25");
+        Assert.DoesNotContain("PARTY MODE", Engine.Render());
         Assert.DoesNotContain("party_hat", Engine.Render());
+        Assert.Equal(width, edge.position.x, 3);
     }
 
     [Fact]

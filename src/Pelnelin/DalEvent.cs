@@ -8,21 +8,6 @@ namespace Pelnelin
 {
     public class DalEvent<TEvent>
     {
-        static readonly List<Action> listeners = new List<Action>();
-
-        public static void Register(Action listener) {
-            listeners.Add(listener);
-        }
-
-        public static void Unregister(Action listener) {
-            listeners.Remove(listener);
-        }
-
-        public static void Fire() {
-            foreach (var listener in listeners.ToArray()) {
-                listener();
-            }
-        }
     }
 
     public class DalEvent<TEvent, TArg>

@@ -49,7 +49,7 @@ namespace UnityEngine.UI
         internal override string Describe() => enabled ? "text=\"" + text + "\"" : null;
     }
 
-    public class Button : Behaviour, IPointerClickHandler
+    public class Button : Behaviour
     {
         public bool interactable = true;
         public Button.ButtonClickedEvent onClick = new Button.ButtonClickedEvent();
@@ -69,10 +69,8 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 
     public class PointerEventData
     {

@@ -110,7 +110,6 @@ namespace UnityEngine
         public Vector2 point;
         public Vector2 normal;
         public float distance;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D

@@ -16,7 +16,6 @@ namespace UnityEngine
 
     public class Renderer : Behaviour
     {
-        public int sortingOrder;
     }
 
     public class SpriteRenderer : Renderer
@@ -72,8 +71,6 @@ namespace UnityEngine
         public MainModule main = new MainModule { maxParticles = 1000, startLifetime = 1 };
         [NonSerialized] List<Particle> particles = new List<Particle>();
 
-        public int particleCount => particles.Count;
-
         public void Emit(int count)
         {
             for (int i = 0; i < count && particles.Count < main.maxParticles; i++)
@@ -111,5 +108,5 @@ namespace UnityEngine
 namespace UnityEngine.Rendering
 {
     // Only imported by the game; nothing in it is used.
-    public enum ShadowCastingMode { Off, On }
+    public enum ShadowCastingMode { }
 }

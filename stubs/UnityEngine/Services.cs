@@ -32,10 +32,10 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Escape, Space, Return, R, UpArrow, DownArrow, LeftArrow, RightArrow
+        Escape, R, UpArrow, DownArrow, LeftArrow, RightArrow
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began }
 
     public struct Touch
     {
@@ -158,7 +158,7 @@ namespace UnityEngine
 
     public sealed class AudioListener : Behaviour { }
 
-    public enum AudioSpeakerMode { Mono = 1, Stereo = 2 }
+    public enum AudioSpeakerMode { Stereo = 2 }
 
     public static class AudioSettings
     {
@@ -166,7 +166,7 @@ namespace UnityEngine
         public static AudioSpeakerMode speakerMode => AudioSpeakerMode.Stereo;
     }
 
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture : Object
     {
