@@ -48,10 +48,20 @@ public class MissionTests : GameTest
     {
         Play(PetPark);
         var rope = Player.rope;
-        Run("press RightButton", "wait 0.4", "release RightButton", "wait 0.4");
-        Assert.Equal(1, rope.ropeData.NodeCount);
-        Assert.True(PlayerPos.x > 1.5f);
-        Run("wait 1");
+        var rock = Find<Collider2D>("Rock").bounds;
+        int wrapped = 0;
+        float highest = float.MinValue;
+        Run("press RightButton");
+        for (int i = 0; i < 100; i++, Host.Frames(1))
+        {
+            if (i == 24) Run("release RightButton");
+            var body = Player.characterCollider.bounds;
+            Assert.False(body.min.x < rock.max.x - 0.01f && body.max.x > rock.min.x + 0.01f && body.max.y > rock.min.y + 0.01f);
+            if (rope.ropeData.NodeCount == 1) wrapped++;
+            if (body.max.x > rock.min.x) highest = Mathf.Max(highest, body.max.y);
+        }
+        Assert.True(wrapped > 10);
+        Assert.Equal(rock.min.y, highest, 2); // stopped at the rock's side while wrapped
         Assert.Equal(0, rope.ropeData.NodeCount);
 
         float y = PlayerPos.y;
@@ -73,12 +83,17 @@ public class MissionTests : GameTest
         Assert.True(petSprite.completed);
         Assert.Equal(new Vector2(-1.5f, 18.8f), (Vector2)petSprite.transform.position);
         Assert.True(wall.playerBlock.activeSelf);
-        Run("key DownArrow 1.9");
+        Run("key UpArrow 3"); // with a pet left the block stops the player
+        Assert.Equal(wall.playerBlock.GetComponent<Collider2D>().bounds.min.y, Player.characterCollider.bounds.max.y, 2);
+        Run("key DownArrow 3.3");
         Assert.Equal(0, mission.nPets);
         Assert.False(wall.playerBlock.activeSelf);
         Assert.True(wall.missionCompleteArrow.activeSelf);
         var arrowYs = Enumerable.Range(0, 60).Select(i => { Host.Frames(1); return wall.missionCompleteArrow.transform.position.y; }).ToList();
         Assert.Equal(0.4f, arrowYs.Max() - arrowYs.Min(), 1);
+        Run("key UpArrow 4", "wait 1"); // out through the top, to the van
+        Assert.Equal(new Vector2(2, 18.5f), PlayerPos);
+        Assert.NotNull(Host.Find("MissionCompletePopup"));
     }
 
     [Fact]
@@ -97,10 +112,10 @@ public class MissionTests : GameTest
     [Theory]
     [InlineData(HazardAlley, "key LeftArrow 0.4")]   // saw
     [InlineData(HazardAlley, "key RightArrow 0.4")]  // spike
-    [InlineData(HazardAlley, "key UpArrow 0.6")]     // steady electric fence
+    [InlineData(HazardAlley, "key DownArrow 2.8")]   // steady electric fence below the last pet
     [InlineData(DangerZone, "key LeftArrow 0.4")]    // arrows
     [InlineData(DangerZone, "key RightArrow 0.4")]   // laser
-    [InlineData(DangerZone, "key UpArrow 0.6")]      // periodic electric fence
+    [InlineData(DangerZone, "key DownArrow 0.3")]    // periodic electric fence
     [InlineData(DangerZone, "key DownArrow 1.2")]    // monster crossing the rope's line
     public void EveryHazardCostsAHeartWithAHitEffect(int mission, string command)
     {
@@ -116,13 +131,13 @@ public class MissionTests : GameTest
     public void WithNoHeartsLeftTheCharacterDiesAndGameOverOffersRestart()
     {
         var mission = Play(HazardAlley);
-        Run("key LeftArrow 0.4", "wait 1", "key UpArrow 0.6", "wait 1");
+        Run("key LeftArrow 0.4", "wait 2"); // saw, spike, saw
         Assert.Equal(0, mission.nHeart);
         Assert.Equal("char1_dead", Player.character.characterSpriteRenderer.sprite.name);
         Run("click GameOverPopup/RestartButton", "wait 0.1");
         Assert.Equal(3, Controller.nHeart);
         Assert.Equal(new Vector2(0, 12.5f), PlayerPos);
-        Run("key LeftArrow 0.4", "wait 1", "key UpArrow 0.6", "wait 1", "click GameOverPopup/HomeButton", "wait 0.1");
+        Run("key LeftArrow 0.4", "wait 2", "click GameOverPopup/HomeButton", "wait 0.1");
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
 
@@ -145,10 +160,10 @@ public class MissionTests : GameTest
     public void BouncerPushesThePlayerAway()
     {
         Play(PowerUp);
-        float lowest = 0;
-        Input.SetKey(KeyCode.UpArrow, true);
-        for (int i = 0; i < 40; i++, Host.Frames(1)) lowest = Mathf.Min(lowest, Player.playerRigidBody2D.velocity.y);
-        Assert.True(lowest < -20);
+        float highest = 0;
+        Input.SetKey(KeyCode.DownArrow, true);
+        for (int i = 0; i < 200; i++, Host.Frames(1)) highest = Mathf.Max(highest, Player.playerRigidBody2D.velocity.y);
+        Assert.True(highest > 20);
     }
 
     [Fact]
@@ -160,6 +175,13 @@ public class MissionTests : GameTest
         float picked = Time.time;
         Assert.Same(Player.characterTransform, shield.shieldSpriteRenderer.transform.parent);
         Run("key UpArrow 0.6", "key LeftArrow 0.4", "wait 1");
+        Assert.Equal(3, mission.nHeart);
+        float pushed = 0;
+        Run("key DownArrow 0.6");
+        Input.SetKey(KeyCode.RightArrow, true);
+        for (int i = 0; i < 30; i++, Host.Frames(1)) pushed = Mathf.Min(pushed, Player.playerRigidBody2D.velocity.x);
+        Input.SetKey(KeyCode.RightArrow, false);
+        Assert.True(pushed < -5); // the spike pushed the player back
         Assert.Equal(3, mission.nHeart);
         float alpha = 1;
         for (int i = 0; i < 700 && shield.attached; i++, Host.Frames(1)) alpha = Mathf.Min(alpha, shield.shieldSpriteRenderer.color.a);
@@ -244,7 +266,7 @@ public class MissionTests : GameTest
     public void CompletingAMissionSavesStarsExperiencePetsAndUnlocksACharacter()
     {
         StartToMenu();
-        Run("click MissionButton1", "wait 1.5", "key DownArrow 4", "wait 4");
+        Run("click MissionButton1", "wait 1.5", "key DownArrow 2.6", "key UpArrow 4", "wait 4");
         Assert.True(MissionDataManager.IsMissionCompleted("Mission1", out int stars));
         Assert.Equal(3, stars);
         Assert.Equal((1, -10 + 4 * 25), (LevelSystem.Level, LevelSystem.Experience));
@@ -295,10 +317,10 @@ public class MissionTests : GameTest
         Play(PowerUp);
         var recorder = Object.FindObjectOfType<DaVideoRecorder>();
         recorder.frameRate = DaVideoRecorder.FrameRate.Fixed30;
-        Run("click RecordButton", "key DownArrow 0.6", "wait 3", "key DownArrow 3.3", "wait 1.5", "click StopRecordButton");
+        Run("click RecordButton", "key DownArrow 0.6", "wait 3", "key DownArrow 2", "key UpArrow 4", "wait 1.5", "click StopRecordButton");
         var done = Logged("Recording is done: ") ? Engine.Log.Last(l => l.StartsWith("Recording is done: ")) : "";
         var frames = File.ReadAllLines(done.Substring("Recording is done: ".Length)).Where(l => l.StartsWith("frame ")).ToList();
-        Assert.InRange(frames.Count, 500, 600);
+        Assert.InRange(frames.Count, 620, 720);
         Assert.Equal("frame 99999999", frames[2]);
         var cam = Camera.main;
         Assert.Equal(-8 + cam.orthographicSize, cam.transform.position.y, 2);

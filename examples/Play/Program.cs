@@ -44,8 +44,8 @@ public static class Host
     /// <summary>Runs one command; false when the host should stop.</summary>
     public static bool Command(string line)
     {
-        var words = line.Trim().Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length == 0 || words[0].StartsWith("#")) return true;
+        var words = line.Split('#')[0].Trim().Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
         string arg = words.Length > 1 ? words[1] : "";
         switch (words[0])
         {

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): plain 2D physics. Simulate moves bodies by their
 // velocity and forces, then tells overlapping colliders (by their world bounds) about trigger and
-// collision contacts; there is no collision response. Raycast finds the nearest collider in the
-// layer mask whose bounds the ray meets.
+// collision contacts; a body whose solid collider overlaps another object's solid collider is pushed
+// out along the smaller overlap of their bounds and loses the velocity that goes into that surface.
+// Raycast finds the nearest collider in the layer mask whose bounds the ray meets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -150,10 +151,15 @@ namespace UnityEngine
                         Tell(b, "OnTriggerEnter2D", a);
                     }
                 }
-                else if (collisions.Add(pair))
+                else
                 {
-                    Tell(a, "OnCollisionEnter2D", Contact(a, b));
-                    Tell(b, "OnCollisionEnter2D", Contact(b, a));
+                    if (collisions.Add(pair))
+                    {
+                        Tell(a, "OnCollisionEnter2D", Contact(a, b));
+                        Tell(b, "OnCollisionEnter2D", Contact(b, a));
+                    }
+                    PushOut(a, b);
+                    PushOut(b, a);
                 }
             }
 
@@ -168,16 +174,35 @@ namespace UnityEngine
             collisions.RemoveWhere(p => !touching.Contains(p));
         }
 
-        // The collision as self sees it: the other collider, and a normal pointing from it to self.
-        static Collision2D Contact(Collider2D self, Collider2D other)
+        // The smaller overlap of the two bounds: a normal pointing from other to self, and its depth.
+        static Vector2 Overlap(Bounds s, Bounds o, out float depth)
         {
-            Bounds s = self.bounds, o = other.bounds;
             var d = s.center - o.center;
             float overlapX = s.extents.x + o.extents.x - Math.Abs(d.x);
             float overlapY = s.extents.y + o.extents.y - Math.Abs(d.y);
-            var normal = overlapX < overlapY ? new Vector2(Mathf.Sign(d.x), 0) : new Vector2(0, Mathf.Sign(d.y));
+            depth = Math.Min(overlapX, overlapY);
+            return overlapX < overlapY ? new Vector2(Mathf.Sign(d.x), 0) : new Vector2(0, Mathf.Sign(d.y));
+        }
+
+        // The collision as self sees it: the other collider, and a normal pointing from it to self.
+        static Collision2D Contact(Collider2D self, Collider2D other)
+        {
+            var s = self.bounds;
+            var normal = Overlap(s, other.bounds, out _);
             var point = (Vector2)s.center - normal * s.extents.y;
             return new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = point, normal = normal } } };
+        }
+
+        // Self's body leaves other's surface and keeps only the velocity that does not go into it.
+        static void PushOut(Collider2D self, Collider2D other)
+        {
+            var body = self.attachedRigidbody;
+            if (body == null || body == other.attachedRigidbody) return;
+            var normal = Overlap(self.bounds, other.bounds, out float depth);
+            if (depth <= 0) return;
+            body.position += normal * depth;
+            float into = Vector2.Dot(body.velocity, normal);
+            if (into < 0) body.velocity -= normal * into;
         }
 
         // A contact message goes to the collider's object and, if its body sits on another object, to that one too.

@@ -1,6 +1,7 @@
 // Scene builders for the missions named in the mission data. Every mission shares one layout: the
 // van's rope anchor above the wall, the player hanging below it, pets and stars straight down the
-// rope's line and the exit at the wall's bottom; each mission adds its own parts to the sides.
+// rope's line and the exit at the wall's top, under the anchor, closed by a solid block until the
+// last pet is rescued; each mission adds its own parts to the sides and down the rope.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -41,9 +42,10 @@ public static partial class Scenes
         });
 
         var wall = Obj("MissionWall");
-        var gate = Obj("ExitGate", wall.transform, 0, -8);
+        var gate = Obj("ExitGate", wall.transform, 0, 15.8f);
         Sprite(gate, "exit_gate");
-        var arrow = Obj("ExitArrow", wall.transform, 0, -6.5f);
+        gate.Add<BoxCollider2D>(c => c.size = new Vector2(10, 0.4f));
+        var arrow = Obj("ExitArrow", wall.transform, 0, 14.5f);
         Sprite(arrow, "exit_arrow");
         arrow.Add<MissionCompleteArrow>();
         wall.Add<MissionWall>(w =>
@@ -85,10 +87,10 @@ public static partial class Scenes
 
     static Vector2[] Box(float w, float h) => Square.Select(p => new Vector2(p.x * w, p.y * h)).ToArray();
 
-    // Scenery and moving parts; the rope wraps around the rock when the player swings right.
+    // Scenery and moving parts; the rope wraps around the rock when the player swings right under it.
     static void PetPark(Pet helped, Pet tracked)
     {
-        Shape("Rock", 2.5f, 13, Box(2, 2));
+        Shape("Rock", 2.5f, 15, Box(2, 2));
         var windmill = Obj("Windmill", null, -3.5f, 13);
         Sprite(windmill, "windmill");
         windmill.Add<Rotator>(r => r.speed = 45);
@@ -133,35 +135,38 @@ public static partial class Scenes
         });
     }
 
-    // Hazards: a saw on the left, a spike on the right and an electric fence above the player.
+    // Hazards: a saw on the left, a spike on the right and an electric fence below the last pet.
     static void HazardAlley()
     {
         Saw(-2.8f, 13.2f);
         Spike(2.8f, 13.2f, 90);
-        Fence("ElectricFence", -1, 15.6f, 1, 15.6f, false);
+        Fence("ElectricFence", -1, -4.5f, 1, -4.5f, false);
     }
 
-    // Arrows from the left, a laser from the right, a periodic fence above and a monster crossing the rope's line.
+    // Arrows shot to the left and a laser to the right, from beside the rope's line to stoppers at the
+    // wall's sides; a periodic fence just below the player and a monster crossing the rope's line.
     static void DangerZone()
     {
-        ArrowShooter(-4.7f, 13, -90);
-        Shape("ArrowStopper", -1.7f, 13, Box(0.4f, 1.5f));
-        Laser(4.8f, 13, 90);
-        Shape("LaserStopper", 1.9f, 13, Box(0.4f, 1.5f));
-        Fence("PeriodicFence", -1, 15.6f, 1, 15.6f, true);
+        ArrowShooter(-0.9f, 13, 90);
+        Shape("ArrowStopper", -4.7f, 13, Box(0.4f, 1.5f));
+        Laser(0.9f, 13, -90);
+        Shape("LaserStopper", 4.8f, 13, Box(0.4f, 1.5f));
+        Fence("PeriodicFence", -1, 11, 1, 11, true);
         Monster(-3, 6, new Vector2(0, 0), new Vector2(6, 0));
     }
 
-    // Power-ups: down the rope's line a bubble shield, a boot gun and a monster crossing; a saw on the
-    // left that the shield makes harmless, a breakable crate on the right and a bouncer above.
+    // Power-ups: down the rope's line a bubble shield, a boot gun, a monster crossing and, below the
+    // last pet, a bouncer; a saw on the left and, lower, a spike on the right, both harmless under the
+    // shield; a breakable crate on the right.
     static void PowerUp()
     {
         BubbleShield(0, 11.2f);
         BootGun(0, 10.4f);
         Monster(-3, 6, new Vector2(0, 0), new Vector2(6, 0));
         Saw(-2.8f, 13.2f);
-        Breakable(3.2f, 13.2f);
-        Bouncer(0, 16, 180);
+        Spike(2.5f, 9.5f, 90);
+        Breakable(2.5f, 13.2f);
+        Bouncer(0, -5, 0);
     }
 
     static void Platform(string name, float x, float y, PathFollower.MovementType type, params Vector2[] wayPoints)
@@ -340,7 +345,7 @@ public static partial class Scenes
         character.layer = PlayerLayer;
         var capsule = character.Add<CapsuleCollider2D>(c => c.size = new Vector2(0.6f, 1));
         var sprite = Sprite(Obj("CharacterSprite", character.transform), "none");
-        var boot = Obj("Boot", character.transform, 0, -0.75f);
+        var boot = Obj("Boot", character.transform, 0, -1);
         var playerCharacter = character.Add<PlayerCharacter>(c =>
         {
             c.characterSpriteRenderer = sprite;
