@@ -47,6 +47,11 @@ namespace NatCorderU.Core
 
         public static void StartRecording(Container container, VideoFormat videoFormat, AudioFormat audioFormat, RecordingCallback recordingCallback)
         {
+            if (IsRecording)
+            {
+                Debug.Log("NatCorder: already recording, start refused");
+                return;
+            }
             lines.Clear();
             lines.Add($"{container} {videoFormat.width}x{videoFormat.height} {videoFormat.framerate} fps, audio {audioFormat.sampleRate} Hz x{audioFormat.channelCount}");
             callback = recordingCallback;
@@ -77,10 +82,10 @@ namespace NatCorderU.Core.Clocks
         long CurrentTimestamp { get; }
     }
 
-    /// <summary>Nanoseconds of the engine's real time since the clock was made.</summary>
+    /// <summary>Nanoseconds of the engine's real time since the clock's first reading.</summary>
     public class RealtimeClock : IClock
     {
-        readonly float start = Time.realtimeSinceStartup;
-        public long CurrentTimestamp => (long)((Time.realtimeSinceStartup - start) * 1e9);
+        float? start;
+        public long CurrentTimestamp => (long)((Time.realtimeSinceStartup - (start ??= Time.realtimeSinceStartup)) * 1e9);
     }
 }

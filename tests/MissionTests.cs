@@ -288,18 +288,23 @@ public class MissionTests : GameTest
     }
 
     [Fact]
-    public void VideoRecordingWritesTheFramesAtAFixedRateThroughTheCompleteAnimation()
+    public void VideoRecordingWritesTheFramesAtAFixedRateThroughTheCompleteAnimationThenInRealTimeWithAudio()
     {
         Play(PowerUp);
         var recorder = Object.FindObjectOfType<DaVideoRecorder>();
         recorder.frameRate = DaVideoRecorder.FrameRate.Fixed30;
         Run("click RecordButton", "key DownArrow 0.6", "wait 3", "key DownArrow 3.3", "wait 1.5", "click StopRecordButton");
-        var done = Logged("Recording is done: ") ? Engine.Log.Last(l => l.StartsWith("Recording is done: ")) : "";
-        var frames = File.ReadAllLines(done.Substring("Recording is done: ".Length)).Where(l => l.StartsWith("frame ")).ToList();
+        string[] Written() => File.ReadAllLines(Logged("Recording is done: ") ? Engine.Log.Last(l => l.StartsWith("Recording is done: ")).Substring(19) : "");
+        var frames = Written().Where(l => l.StartsWith("frame ")).ToList();
         Assert.InRange(frames.Count, 500, 600);
         Assert.Equal("frame 99999999", frames[2]);
         var cam = Camera.main;
         Assert.Equal(-8 + cam.orthographicSize, cam.transform.position.y, 2);
+        recorder.frameRate = DaVideoRecorder.FrameRate.None;
+        Run("click RecordButton", "wait 1", "click StopRecordButton");
+        var lines = Written().Skip(1).ToList();
+        Assert.Equal("samples 1600 0", lines[0]); // the recorder hears the game; its clock starts at 0
+        Assert.Equal(lines.Where(l => l.StartsWith("frame ")).Select(l => l.Substring(6)), lines.Where(l => l.StartsWith("samples 1600 ")).Select(l => l.Substring(13)));
     }
 
     [Fact]

@@ -36,7 +36,8 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
+        float fill = 1;
+        public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
 
         internal override string Describe() => enabled
             ? "image=" + (sprite != null ? sprite.name : "none") + (fillAmount < 1 ? $" fill={fillAmount:0.00}" : "") + (color != Color.white ? " color=" + color : "") : null;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the host-facing player loop (not Unity API). One Step call runs one
-// frame: fixed steps, input, Start, Update, coroutines, tweens, particles, LateUpdate, end-of-frame
+// frame: fixed steps, input, Start, Update, coroutines, tweens, particles, LateUpdate, one silent
+// block of audio to OnAudioFilterRead on the active AudioListener's object, end-of-frame
 // coroutines, destroys, then a pending scene load. It also builds scenes through host-registered
 // builders, clones objects for Instantiate and lists what is on screen as text.
 using System;
@@ -123,6 +124,9 @@ namespace UnityEngine
             tweenStep?.Invoke();
             foreach (var ps in components.OfType<ParticleSystem>().ToList()) ps.Age(scaled);
             SendAll("LateUpdate");
+            var listener = components.OfType<AudioListener>().FirstOrDefault(l => l.isActiveAndEnabled);
+            int channels = (int)AudioSettings.speakerMode;
+            if (listener != null) SendToObject(listener.gameObject, "OnAudioFilterRead", new float[(int)Math.Round(AudioSettings.outputSampleRate * dt) * channels], channels);
             endOfFrame = true;
             RunCoroutines(true);
             endOfFrame = false;

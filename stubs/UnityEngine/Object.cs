@@ -39,7 +39,7 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.kept = true;
         }
 
-        public static T FindObjectOfType<T>() => FindObjectsOfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() => FindObjectsOfType<T>().OrderBy(o => ((Component)(object)o).transform.root.gameObject.kept).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() =>
             Engine.components.Where(c => !c.destroyed && c.gameObject.activeInHierarchy).OfType<T>().ToArray();
     }
