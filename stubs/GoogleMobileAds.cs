@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads plugin (GoogleMobileAds.Api), an ad service that is not
 // rebuilt: a request loads at once, a shown interstitial is only logged, and a shown rewarded
-// video raises rewarded, then closed. Every call is logged through Debug.Log.
+// video raises rewarded, then closed. Loads and shows are logged through Debug.Log.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Pelnelin;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -34,6 +35,7 @@ public class MissionTests : GameTest
         Assert.Equal(new Vector2(0, 12.5f), PlayerPos);
         var cam = Camera.main;
         Assert.Equal(10 / cam.aspect / 2, cam.orthographicSize, 3);
+        Assert.Contains($"Main Camera (0, {cam.transform.position.y:0.##}) size={cam.orthographicSize:0.##}", Engine.Render());
         float camY = cam.transform.position.y;
         Run("key DownArrow 1", "wait 0.5");
         Assert.True(cam.transform.position.y < camY - 2);
@@ -74,6 +76,7 @@ public class MissionTests : GameTest
     {
         var mission = Play(PetPark);
         var wall = Object.FindObjectOfType<MissionWall>();
+        var tracked = Find<Pet>("Pet2").petSpriteRenderer.transform;
         Assert.True(Host.Find("PetTrackingArrow/Arrow") != null);
         Run("key DownArrow 0.8");
         Assert.Equal(1, mission.nPets);
@@ -91,6 +94,9 @@ public class MissionTests : GameTest
         Assert.True(wall.missionCompleteArrow.activeSelf);
         var arrowYs = Enumerable.Range(0, 60).Select(i => { Host.Frames(1); return wall.missionCompleteArrow.transform.position.y; }).ToList();
         Assert.Equal(0.4f, arrowYs.Max() - arrowYs.Min(), 1);
+        var toPet = Vector2.SignedAngle(Vector2.up, tracked.position - Camera.main.transform.position);
+        Assert.NotNull(Host.Find("PetTrackingArrow/Arrow")); // the arrow follows the flying pet
+        Assert.Equal(0, (toPet - Host.Find("PetTrackingArrow").transform.rotation.eulerAngles.z + 540) % 360 - 180, 0);
         Run("key UpArrow 4", "wait 1"); // out through the top, to the van
         Assert.Equal(new Vector2(2, 18.5f), PlayerPos);
         Assert.NotNull(Host.Find("MissionCompletePopup"));
@@ -241,6 +247,7 @@ public class MissionTests : GameTest
         Assert.InRange(loopPoints.Min(p => p.x - p.y), 1.9f, 2.1f);
         Assert.InRange(loopPoints.Max(p => p.x - p.y), 5.9f, 6);
         Assert.Equal((angle + 45 * 6) % 360, windmill.rotation.eulerAngles.z, 0);
+        Assert.Equal(windmill.rotation.eulerAngles.z, float.Parse(Regex.Match(Engine.Render(), @"Windmill \(-3.5, 13\) rot=([\d.,]+)").Groups[1].Value), 0);
         Assert.True(log.completed);
         Assert.Equal(new Vector3(3.5f, 6), log.transform.position);
         Assert.Equal(4, Host.Find("LoopPlatform").GetComponent<LineRenderer>().positionCount);
@@ -314,9 +321,10 @@ public class MissionTests : GameTest
     [Fact]
     public void VideoRecordingWritesTheFramesAtAFixedRateThroughTheCompleteAnimationThenInRealTimeWithAudio()
     {
+        System.Environment.SetEnvironmentVariable("RECORD_FPS", "30");
         Play(PowerUp);
+        System.Environment.SetEnvironmentVariable("RECORD_FPS", null);
         var recorder = Object.FindObjectOfType<DaVideoRecorder>();
-        recorder.frameRate = DaVideoRecorder.FrameRate.Fixed30;
         Run("click RecordButton", "key DownArrow 0.6", "wait 3", "key DownArrow 2", "key UpArrow 4", "wait 1.5", "click StopRecordButton");
         string[] Written() => File.ReadAllLines(Logged("Recording is done: ") ? Engine.Log.Last(l => l.StartsWith("Recording is done: ")).Substring(19) : "");
         var frames = Written().Where(l => l.StartsWith("frame ")).ToList();

@@ -26,8 +26,9 @@ public class ProgressTests : GameTest
         StartToMenu();
         Assert.Contains("LevelLabel (150, 1850) text=\"3\"", Engine.Render());
         Assert.Contains("MoneyLabel (930, 1850) text=\"500\"", Engine.Render());
-        DalDataManager.Reset();
+        Run("reset", "data");
         Assert.False(File.Exists(DalDataManager.FilePath));
+        Assert.Contains("\"intKeys\":[],", output.Last());
         StartToMenu();
         Assert.Contains("MoneyLabel (930, 1850) text=\"225\"", Engine.Render());
     }

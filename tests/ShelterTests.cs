@@ -42,7 +42,7 @@ public class ShelterTests : GameTest
         Run("click SpawnPoint1/BuyButton"); // 100 x 1.15^2 = 132
         Assert.Equal("3", Find<TextMeshPro>("SpawnPoint1/CountText").text);
         Assert.Equal(68, MoneyManager.Money);
-        Assert.Equal(68f / 152, Host.Find("SpawnPoint1/BuyBar").transform.localScale.x, 3); // next: 100 x 1.15^3
+        Assert.Matches(@"BuyBar \([^)]*\) scale=\(0[.,]45, 1\)", Engine.Render()); // 68 of the next price, 100 x 1.15^3
         Run("click SpawnPoint1/BuyButton");
         Assert.Equal(68, MoneyManager.Money);
         Assert.Equal(3, PetDataManager.CollectedPets[0]);

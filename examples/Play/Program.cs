@@ -75,8 +75,9 @@ public static class Host
             case "load": SceneManager.LoadScene(arg); Frames(1); break;
             case "screen": Say(Engine.Render().TrimEnd()); break;
             case "data": Say(DalDataManager.Dump()); break;
+            case "reset": DalDataManager.Reset(); break;
             case "quit": return false;
-            default: Say("unknown command: " + words[0] + " (wait, click, press, release, key, tap, load, screen, data, quit)"); break;
+            default: Say("unknown command: " + words[0] + " (wait, click, press, release, key, tap, load, screen, data, reset, quit)"); break;
         }
         return !Engine.QuitRequested;
     }

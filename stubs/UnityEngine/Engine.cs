@@ -2,7 +2,8 @@
 // frame: fixed steps, input, Start, Update, coroutines, tweens, particles, LateUpdate, one silent
 // block of audio to OnAudioFilterRead on the active AudioListener's object, end-of-frame
 // coroutines, destroys, then a pending scene load. It also builds scenes through host-registered
-// builders, clones objects for Instantiate and lists what is on screen as text.
+// builders, clones objects for Instantiate and lists what is on screen as text (the Main Camera's
+// position and size, then each object that draws, with its rotation and scale where not the default).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -521,6 +522,8 @@ namespace UnityEngine
         public static string Render()
         {
             var sb = new StringBuilder("scene " + activeScene.name + "\n");
+            var cam = Camera.main;
+            if (cam != null) sb.Append($"  {cam.name} ({cam.transform.position.x:0.##}, {cam.transform.position.y:0.##}) size={cam.orthographicSize:0.##}\n");
             foreach (var go in gameObjects.Where(g => g.transform.parent == null).ToList()) Render(go, sb);
             return sb.ToString();
         }
@@ -532,6 +535,10 @@ namespace UnityEngine
             if (parts.Count > 0)
             {
                 var p = go.transform.position;
+                double angle = Math.Round(go.transform.rotation.eulerAngles.z, 1) % 360;
+                var scale = go.transform.lossyScale;
+                if (scale.x != 1 || scale.y != 1) parts.Insert(0, $"scale=({scale.x:0.##}, {scale.y:0.##})");
+                if (angle != 0) parts.Insert(0, $"rot={angle:0.#}");
                 sb.Append($"  {go.name} ({p.x:0.##}, {p.y:0.##}) {string.Join(" ", parts)}\n");
             }
             foreach (var child in go.transform.children.ToList()) Render(child.gameObject, sb);

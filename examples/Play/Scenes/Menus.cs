@@ -25,8 +25,12 @@ public static partial class Scenes
         Camera();
         Obj("Preload").Add<Preload>();
 
-        // The video recorder lasts across scenes, with its record and stop buttons.
-        var recorder = Obj("VideoRecorder").Add<DaVideoRecorder>();
+        // The video recorder lasts across scenes, with its record and stop buttons; the environment
+        // variable RECORD_FPS (30 or 60) fixes its frame rate, else it records in real time.
+        var recorder = Obj("VideoRecorder").Add<DaVideoRecorder>(r =>
+        {
+            if (int.TryParse(System.Environment.GetEnvironmentVariable("RECORD_FPS"), out int fps)) r.frameRate = (DaVideoRecorder.FrameRate)fps;
+        });
         var overlay = Ui("RecordingCanvas", recorder.transform, 540, 960, 1080, 1920);
         overlay.gameObject.Add<Canvas>();
         Button(overlay, "RecordButton", 990, 1700, "REC", 160, 100).onClick.AddListener(recorder.StartRecording);

@@ -111,7 +111,7 @@ public static partial class Scenes
         Sprite(pointer, "tracking_arrow");
         tracker.Add<PetTrackingArrow>(t =>
         {
-            t.target = tracked.transform;
+            t.target = tracked.petSpriteRenderer.transform; // the sprite flies on to the van when the pet is rescued
             t.arrow = pointer;
             t.radius = 1;
         });
@@ -495,7 +495,7 @@ public static partial class Scenes
         p.completeImageEndPosTransform = Ui("CompleteImageEnd", t, 540, 1650, 600, 150);
         p.levelBarImage = Image(Ui("LevelBar", t, 540, 1150, 700, 40), "level_bar");
         p.levelNoText = Text(t, "LevelNoText", 540, 1220, "");
-        p.starImages = Enumerable.Range(0, 3).Select(i => Image(Ui("StarImage" + (i + 1), t, 540, 300, 120, 120), "star_on")).ToArray();
+        p.starImages = Enumerable.Range(0, 3).Select(i => Image(Ui("StarImage" + (i + 1), t, 540, 2100, 120, 120), "star_on")).ToArray(); // off screen until earned
         p.starEndPositions = Enumerable.Range(0, 3).Select(i => Ui("StarEnd" + (i + 1), t, 400 + 140 * i, 1350, 120, 120)).ToArray();
         p.continueButton = Button(t, "ContinueButton", 540, 900, "CONTINUE");
         p.restartButton = Button(t, "RestartButton", 300, 700, "RESTART");
