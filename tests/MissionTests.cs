@@ -219,9 +219,11 @@ public class MissionTests : GameTest
         var crate = Object.FindObjectOfType<BreakableShape>();
         Run("key RightArrow 0.6", "wait 0.1");
         Assert.True(crate.health < 30);
+        Assert.Equal(0, Player.characterCollider.bounds.max.x - crate.GetComponent<Collider2D>().bounds.min.x, 2); // stopped at the crate
         Assert.Equal(100, crate.particleSystem.GetParticles(new ParticleSystem.Particle[1000]));
-        for (int i = 0; i < 10 && crate != null; i++) Run("wait 1.9", "key RightArrow 0.6");
-        Assert.True(crate == null);
+        for (int i = 0; i < 4; i++) Run("wait 1.9", "key RightArrow 0.6");
+        Run("wait 1");
+        Assert.True(crate == null); // five hits
     }
 
     [Fact]
