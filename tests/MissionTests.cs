@@ -78,6 +78,7 @@ public class MissionTests : GameTest
         var wall = Object.FindObjectOfType<MissionWall>();
         var tracked = Find<Pet>("Pet2").petSpriteRenderer.transform;
         Assert.True(Host.Find("PetTrackingArrow/Arrow") != null);
+        Assert.Equal(180, Host.Find("PetTrackingArrow").transform.rotation.eulerAngles.z, 0); // straight down at pet 2
         Run("key DownArrow 0.8");
         Assert.Equal(1, mission.nPets);
         Assert.Null(Host.Find("HelpText"));
