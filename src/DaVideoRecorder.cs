@@ -40,15 +40,18 @@ public class DaVideoRecorder : Pelnelin.UnitySingleton<DaVideoRecorder>
 
     private IClock recordingClock;
 
+    private float maximumDeltaTime;
+
     /// <summary>
     /// Unity passes mixed output audio to OnAudioFilterRead on the object carrying the
     /// AudioListener, which is why the listener is added to this object.
     /// </summary>
     protected override void OnAwake()
     {
+        maximumDeltaTime = Time.maximumDeltaTime;
         // myself add Audio listener, because game can not find it otherwise.
-        gameObject.AddComponent<AudioListener>();
         Destroy(FindObjectOfType<AudioListener>());
+        gameObject.AddComponent<AudioListener>();
     }
 
     #region --Setup--
@@ -60,11 +63,12 @@ public class DaVideoRecorder : Pelnelin.UnitySingleton<DaVideoRecorder>
     private void OnDisable()
     {
         UnityEngine.SceneManagement.SceneManager.activeSceneChanged -= OnSceneChanged;
+        OnDisabled();
     }
 
     private void OnSceneChanged(UnityEngine.SceneManagement.Scene from, UnityEngine.SceneManagement.Scene to)
     {
-        Destroy(FindObjectOfType<AudioListener>());
+        Destroy(System.Array.Find(FindObjectsOfType<AudioListener>(), listener => listener.gameObject != gameObject));
     }
 
     IEnumerator Start()
@@ -148,6 +152,7 @@ public class DaVideoRecorder : Pelnelin.UnitySingleton<DaVideoRecorder>
         videoWidth = Screen.width;
         videoHeight = Screen.height;
 
+        Destroy(renderTexture);
         renderTexture = new Texture2D(videoWidth, videoHeight, TextureFormat.RGB24, false);
 
         AudioFormat audioFormat = new AudioFormat(AudioSettings.outputSampleRate, (int)AudioSettings.speakerMode);
@@ -160,6 +165,7 @@ public class DaVideoRecorder : Pelnelin.UnitySingleton<DaVideoRecorder>
     {
         Debug.Log("Stop Recording!");
         NatCorder.StopRecording();
+        Time.maximumDeltaTime = maximumDeltaTime;
         recording = false;
     }
 

@@ -25,7 +25,7 @@ public class Laser : MonoBehaviour
             lineRenderer.SetPosition(0, laserStartPoint.position);
             lineRenderer.SetPosition(1, laserStartPoint.position + transform.up * Range);
 
-            parSystem.transform.position = hit.point;
+            parSystem.transform.position = laserStartPoint.position + transform.up * Range;
         }
     }
 }

@@ -22,7 +22,7 @@ public static class LevelSystem
             }
 
             int xp = value;
-            if (xp >= LevelXps[Level])
+            while (Level < LevelXps.Length && xp >= LevelXps[Level])
             {
                 xp -= LevelXps[Level];
                 ++Level;

@@ -148,10 +148,10 @@ public class MissionController : MonoBehaviour
             {
                 rewardedHeartGiven = true;
                 RefillHealth();
+                gameUiController.rewardedHeartButton.onClick.RemoveListener(OnRewardedHealthButtonClicked);
             }
 
             gameUiController.rewardedHeartButton.gameObject.SetActive(false);
-            gameUiController.rewardedHeartButton.onClick.RemoveListener(OnRewardedHealthButtonClicked);
             AdmobSDKManager.Instance.RequestRewardedBasedVideo();
         });
     }
@@ -212,7 +212,7 @@ public class MissionController : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (runSimulation && Input.GetKeyDown(KeyCode.Escape))
         {
             OnPauseButtonClicked();
         }

@@ -47,6 +47,6 @@ public class MoneyText : MonoBehaviour
 
     private void MoveUp()
     {
-        transform.DOMoveY(2, 3f);
+        transform.DOMoveY(transform.position.y + 2, 3f);
     }
 }

@@ -49,7 +49,7 @@ public class PathFollower : MonoBehaviour
         if (completed)
             return;
 
-        var pos = (Vector2)transform.localPosition;
+        var pos = (Vector2)transform.position;
         float velocity = speed * deltaTime;
 
         while(velocity > 0) {
@@ -57,7 +57,7 @@ public class PathFollower : MonoBehaviour
 
             if (next >= wayPoints.Length || next < 0) {
                 completed = true;
-                transform.position = wayPoints[wayPoints.Length - 1];
+                transform.position = wayPoints[currentIdx];
                 return;
             }
 
@@ -75,7 +75,7 @@ public class PathFollower : MonoBehaviour
             currentIdx = next;
         }
 
-        transform.localPosition = pos;
+        transform.position = pos;
     }
     
     public int GetNextIdx(int idx) {

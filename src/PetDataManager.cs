@@ -59,13 +59,14 @@ public class PetDataManager : UnitySingleton<PetDataManager> {
     }
 
     public static void SaveCollectedPets() {
+        var collectedPets = CollectedPets;
         var petIds = PetIds;
         var petNumbers = PetNumbers;
 
         petIds.Clear();
         petNumbers.Clear();
 
-        foreach (var data in Instance.collectedPets) {
+        foreach (var data in collectedPets) {
             petIds.Add(data.Key);
             petNumbers.Add(data.Value);
         }

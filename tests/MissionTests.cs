@@ -152,13 +152,21 @@ public class MissionTests : GameTest
     public void RewardedVideoGivesOneHeartBackOncePerMission()
     {
         var mission = Play(HazardAlley);
+        var rewarded = typeof(GoogleMobileAds.Api.RewardBasedVideoAd).GetField("OnAdRewarded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var handlers = rewarded.GetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance);
         Run("key LeftArrow 0.4", "wait 0.5");
         int hearts = mission.nHeart;
+        rewarded.SetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance, null); // the player closes the video before its reward
+        Run("click RewardedHeartButton");
+        rewarded.SetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance, handlers);
+        Assert.Equal(hearts, mission.nHeart);
+        Run("wait 0.5"); // swung back into the spike: the button is back and works
+        hearts = mission.nHeart;
         Run("click RewardedHeartButton");
         Assert.Equal(hearts + 1, mission.nHeart);
         Assert.True(Logged("Firebase: event mission_rewarded_heart") && Logged("Facebook: app event rewarded"));
         Assert.Null(Host.Find("RewardedHeartButton"));
-        Run("key RightArrow 0.4", "wait 0.5");
+        Run("wait 0.5"); // the saw again
         Assert.True(mission.nHeart <= hearts);
         Assert.Null(Host.Find("RewardedHeartButton"));
     }
@@ -254,6 +262,18 @@ public class MissionTests : GameTest
         Assert.True(log.completed);
         Assert.Equal(new Vector3(3.5f, 6), log.transform.position);
         Assert.Equal(4, Host.Find("LoopPlatform").GetComponent<LineRenderer>().positionCount);
+        PathFollower carried = null, reversed = null;
+        Engine.Build(() =>
+        {
+            var mover = Build.Obj("Mover", null, 10, 0).transform;
+            carried = Build.Obj("Carried", mover).Add<PathFollower>(f => { f.wayPoints = new[] { Vector2.zero, new Vector2(0, -4) }; f.speed = 2; });
+            reversed = Build.Obj("Reversed", mover).Add<PathFollower>(f => { f.wayPoints = new[] { Vector2.zero, new Vector2(0, -4) }; f.speed = 2; f.reverse = true; });
+        });
+        carried.Step(1);
+        reversed.Step(1);
+        Assert.Equal(new Vector3(10, -2), carried.transform.position); // its parent moved
+        Assert.True(reversed.completed);
+        Assert.Equal(new Vector3(10, 0), reversed.transform.position); // a reversed one-time path ends at its first point
     }
 
     [Fact]
@@ -285,6 +305,8 @@ public class MissionTests : GameTest
         Assert.Equal(1, CharacterDataManager.CharacterId);
         Assert.NotNull(Host.Find("NewCharacterUnlockedPopup/MainMenuButton"));
         Assert.Contains("\"completed_missions\"", File.ReadAllText(DalDataManager.FilePath).Replace("\0", ""));
+        Run("key Escape 0.1");
+        Assert.Null(Host.Find("PausePopup")); // the back key pauses only a running mission
 
         Run("click RewardedExpButton", "wait 1");
         Assert.Equal(90 + 100, LevelSystem.Experience);
@@ -340,6 +362,9 @@ public class MissionTests : GameTest
         var lines = Written().Skip(1).ToList();
         Assert.Equal("samples 1600 0", lines[0]); // the recorder hears the game; its clock starts at 0
         Assert.Equal(lines.Where(l => l.StartsWith("frame ")).Select(l => l.Substring(6)), lines.Where(l => l.StartsWith("samples 1600 ")).Select(l => l.Substring(13)));
+        Run("click RecordButton");
+        recorder.enabled = false;
+        Assert.False(NatCorderU.Core.NatCorder.IsRecording); // the file is finished
     }
 
     [Fact]

@@ -13,6 +13,11 @@ public class ProgressTests : GameTest
     [Fact]
     public void ProgressIsKeptForTheNextRunAndCanBeDumpedAndReset()
     {
+        DalDataManager.SetIntList("PetIds", new List<int> { 2 });
+        DalDataManager.SetIntList("PetNumbers", new List<int> { 3 });
+        PetDataManager.SaveCollectedPets(); // before anything read the pets
+        Assert.Equal(new[] { 2 }, DalDataManager.GetIntList("PetIds"));
+        Assert.Equal(new[] { 3 }, DalDataManager.GetIntList("PetNumbers"));
         StartToMenu();
         LevelSystem.Level = 3;
         MoneyManager.Money = 500;
@@ -61,8 +66,8 @@ public class ProgressTests : GameTest
         StartToMenu(); // a new player: level 0, experience -10
         Run("load LevelSystemTest", "click Give100XPButton");
         Assert.Equal(("1", "90"), (Find<Text>("LevelText").text, Find<Text>("ExperienceText").text));
-        Run("click Give500XPButton"); // one level a gain, the rest is kept
-        Assert.Equal(("2", "360"), (Find<Text>("LevelText").text, Find<Text>("ExperienceText").text));
+        Run("click Give500XPButton"); // a level for each requirement reached, the rest is kept
+        Assert.Equal(("3", "130"), (Find<Text>("LevelText").text, Find<Text>("ExperienceText").text));
     }
 
     [Fact]

@@ -134,7 +134,7 @@ namespace Pelnelin
         public static void Save() {
             string json = JsonUtility.ToJson(Cache.Serialize());
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Create(FilePath);
+            using FileStream file = File.Create(FilePath);
             bf.Serialize(file, json);
             file.Close();
         }
@@ -145,7 +145,7 @@ namespace Pelnelin
                 var data = new DalData();
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new StringOnlyBinder();
-                FileStream file = File.Open(FilePath, FileMode.Open);
+                using FileStream file = File.Open(FilePath, FileMode.Open);
                 string json = (string) bf.Deserialize(file);
                 JsonUtility.FromJsonOverwrite(json, data);
                 file.Close();
