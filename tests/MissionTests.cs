@@ -152,13 +152,14 @@ public class MissionTests : GameTest
     public void RewardedVideoGivesOneHeartBackOncePerMission()
     {
         var mission = Play(HazardAlley);
-        var rewarded = typeof(GoogleMobileAds.Api.RewardBasedVideoAd).GetField("OnAdRewarded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        var handlers = rewarded.GetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance);
+        var ad = GoogleMobileAds.Api.RewardBasedVideoAd.Instance;
+        var rewarded = ad.GetType().GetField("OnAdRewarded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var handlers = rewarded.GetValue(ad);
         Run("key LeftArrow 0.4", "wait 0.5");
         int hearts = mission.nHeart;
-        rewarded.SetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance, null); // the player closes the video before its reward
+        rewarded.SetValue(ad, null); // the player closes the video before its reward
         Run("click RewardedHeartButton");
-        rewarded.SetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance, handlers);
+        rewarded.SetValue(ad, handlers);
         Assert.Equal(hearts, mission.nHeart);
         Run("wait 0.5"); // swung back into the spike: the button is back and works
         hearts = mission.nHeart;
