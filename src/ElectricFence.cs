@@ -92,7 +92,7 @@ public class ElectricFence : MonoBehaviour
     }
 
     public Vector2 GetClosestPoint(Vector2 pos) {
-        return (Vector2)DalMath.GetClosestPointOnLineSegment(pos, node1.position, node2.position);
+        return DalMath.GetClosestPointOnLineSegment(pos, node1.position, node2.position);
     }
 
     void OnDrawGizmos() {

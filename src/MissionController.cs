@@ -194,7 +194,7 @@ public class MissionController : MonoBehaviour
             Vector2 camPos = camAnchorPos;
             camPos.x = playerPosition.x - .5f;
             player.rope.SetupRope(camAnchorPos, camPos);
-            player.rope.ropeMover.MoveRope(playerPosition - (Vector2) Vector2.left * .1f);
+            player.rope.ropeMover.MoveRope(playerPosition - Vector2.left * .1f);
         }
 
         wall.playerBlock.SetActive(true);

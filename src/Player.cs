@@ -212,7 +212,7 @@ public class Player : MonoBehaviour {
         Vector2 p1 = capsuleCenter + capsuleDir * capsuleHeight / 2;
         Vector2 p2 = capsuleCenter - capsuleDir * capsuleHeight / 2;
         Vector2 closestSegmentPoint = Pelnelin.DalMath.GetClosestPointOnLineSegment (pos, p1, p2);
-        return closestSegmentPoint + ((Vector2)pos - closestSegmentPoint).normalized * capsuleRadius;
+        return closestSegmentPoint + (pos - closestSegmentPoint).normalized * capsuleRadius;
     }
 
     Vector2 TrimVector (Vector2 vec, Vector2 dir) {

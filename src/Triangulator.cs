@@ -24,12 +24,12 @@ internal class Triangulator
         if (Area() > 0)
         {
             for (int v = 0; v < n; v++)
-                V[v] = (int) v;
+                V[v] = v;
         }
         else
         {
             for (int v = 0; v < n; v++)
-                V[v] = (int)(n - 1 - v);
+                V[v] = n - 1 - v;
         }
 
 
@@ -66,9 +66,9 @@ internal class Triangulator
                 c = V[w];
 
 
-                indices.Add((int)(a));
-                indices.Add((int)(b));
-                indices.Add((int)(c));
+                indices.Add(a);
+                indices.Add(b);
+                indices.Add(c);
 
                 if (normals != null)
                 {
