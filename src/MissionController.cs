@@ -640,7 +640,7 @@ public class MissionController : MonoBehaviour
                     bootGun.shootingTimer -= deltaTime;
                     if (bootGun.shootingTimer <= 0f)
                     {
-                        bootGun.shootingTimer += .25f;
+                        bootGun.shootingTimer += BootGun.ShootingInterval;
                         BootBullet bootBullet =
                             Instantiate(bootGun.bulletPrefab, bootGun.bootTransform.position, Quaternion.identity)
                                 .GetComponent<BootBullet>();

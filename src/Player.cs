@@ -180,7 +180,7 @@ public class Player : MonoBehaviour {
     }
 
     private void OnCollisionEnter2D (Collision2D other) {
-        if (other.gameObject.CompareTag ("BreakableShape")) {
+        if (other.gameObject.CompareTag (BreakableShape.Tag)) {
             var breakableShape = other.gameObject.GetComponent<BreakableShape> ();
             breakableShape.playerVel = beforeContactVel;
             breakableShape.collisionNormal = other.contacts[0].normal;
