@@ -168,7 +168,7 @@ public class CharSlideMenu : MonoBehaviour
             contentsTweens[i] = contents[i].DOAnchorPosX(containerWidth * (i - idx), 0.3f);
         }
 
-        Color tmp = contents[idx].GetComponent<CharacterMenuItem>().charPreviewImage.color;
+        Color previewColor = contents[idx].GetComponent<CharacterMenuItem>().charPreviewImage.color;
         // Only an unlocked character is saved, which also fires the analytics in CharacterId's
         // setter. A locked one is only shown, so the saved id stays at the last unlocked choice.
         if (IsCharUnlocked(idx))
@@ -176,7 +176,7 @@ public class CharSlideMenu : MonoBehaviour
             CharacterDataManager.CharacterId =
                 (int) contents[idx].GetComponent<CharacterMenuItem>().charData.id;
 
-            contents[idx].GetComponent<CharacterMenuItem>().charPreviewImage.color = tmp;
+            contents[idx].GetComponent<CharacterMenuItem>().charPreviewImage.color = previewColor;
         }
         else
         {

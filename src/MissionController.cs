@@ -190,10 +190,10 @@ public class MissionController : MonoBehaviour
         else
         {
             player.transform.position = playerPosition;
-            Vector2 camAnchorPos = van.ropeAnchorTransform.position;
-            Vector2 camPos = camAnchorPos;
-            camPos.x = playerPosition.x - .5f;
-            player.rope.SetupRope(camAnchorPos, camPos);
+            Vector2 ropeAnchorPos = van.ropeAnchorTransform.position;
+            Vector2 ropeEndPos = ropeAnchorPos;
+            ropeEndPos.x = playerPosition.x - .5f;
+            player.rope.SetupRope(ropeAnchorPos, ropeEndPos);
             player.rope.ropeMover.MoveRope(playerPosition - Vector2.left * .1f);
         }
 

@@ -24,23 +24,23 @@ public class PetTrackingArrow : MonoBehaviour {
             arrow.SetActive (true);
 
             //origin
-            Vector2 origin2 = target.position;
+            Vector2 targetPos = target.position;
             Vector2 origin = cam.transform.position;
 
             //scale
-            float slope = (origin2.x - origin.x) / (origin2.y - origin.y);
+            float slope = (targetPos.x - origin.x) / (targetPos.y - origin.y);
             float camAspect = cam.aspect;
 
             float maxOffset = 1.0f;
             Vector2 viewportPos = Vector2.zero;
 
             if (Mathf.Abs (slope) > camAspect) {
-                viewportPos.x = 0.5f * Mathf.Sign (origin2.x - origin.x);
+                viewportPos.x = 0.5f * Mathf.Sign (targetPos.x - origin.x);
                 viewportPos.y = viewportPos.x * (1.0f / (slope / camAspect));
                 viewportPos.y = Mathf.Min (viewportPos.y, maxOffset);
                     
             } else {
-                viewportPos.y = 0.5f * Mathf.Sign (origin2.y - origin.y);
+                viewportPos.y = 0.5f * Mathf.Sign (targetPos.y - origin.y);
                 viewportPos.y = Mathf.Min (viewportPos.y, maxOffset);
                 viewportPos.x = viewportPos.y * (slope) / camAspect;
 

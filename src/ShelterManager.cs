@@ -52,14 +52,14 @@ public class ShelterManager : MonoBehaviour
 
     private void SetupCamera()
     {
-        var camera1 = Camera.main;
+        var cam = Camera.main;
         var width = cameraRect.width;
-        var orthoSize = width * (1/camera1.aspect) / 2;
-        camera1.orthographicSize = orthoSize;
-        var position =  camera1.transform.position;
+        var orthoSize = width * (1/cam.aspect) / 2;
+        cam.orthographicSize = orthoSize;
+        var position =  cam.transform.position;
         position.y = cameraRect.yMin + orthoSize;
         
-        camera1.transform.position = position;
+        cam.transform.position = position;
     }
 
     private void OnPartyModeButtonClicked()

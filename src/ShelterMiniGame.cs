@@ -142,8 +142,8 @@ public class ShelterMiniGame : MonoBehaviour
         yield return DalCoroutines.PlayAnimationLoop(duration,
             (nTime) =>
             {
-                Vector2 scale1 = scaleInter.InterpolatePingPong(nTime * 2);
-                targetTransform.SetLocalScaleXY(scale1.x, scale1.y);
+                Vector2 scaleNow = scaleInter.InterpolatePingPong(nTime * 2);
+                targetTransform.SetLocalScaleXY(scaleNow.x, scaleNow.y);
                 return true;
             });
     }
