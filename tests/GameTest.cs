@@ -76,6 +76,6 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
         DalDataManager.Reset();
         Directory.Delete(dataPath, true);
-        Assert.Empty(errors); // no job may end in an error or exception in the game's code
+        Assert.Empty(errors); // no run may end in an error or exception in the game's code
     }
 }
