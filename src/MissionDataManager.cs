@@ -6,7 +6,7 @@ using UnityEngine;
 public class MissionDataManager : UnitySingleton<MissionDataManager>
 {
     const string CompletedMissionsKey = "completed_missions";
-    const string MissionStarKey = "completed_missions_stars";
+    public const string MissionStarKey = "completed_missions_stars";
 
     [SerializeField]
     MissionList ropeMissionList;

@@ -6,7 +6,7 @@ public class MissionSystemTest : MonoBehaviour {
     void Awake() {
         var completedMissions = MissionDataManager.CompletedMissions();
         completedMissions.Clear();
-        DalDataManager.GetIntList("completed_missions_stars").Clear();
+        DalDataManager.GetIntList(MissionDataManager.MissionStarKey).Clear();
         DalDataManager.Save();
 
         Debug.Log("Clear completed missions list" + MissionDataManager.CompletedMissions().Count);
